@@ -7,7 +7,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using System.Web.UI.MobileControls;
 
 public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
 {
@@ -633,9 +632,9 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
 
     protected void ddListShop_SelectedIndexChanged(object sender, EventArgs e)
     {
-        // Changing the shop always reloads groups for all shops, because "-1" is passed, and then
+        // Changing the shop reloads the groups of the chosen shop ("-1": all shops), and then
         // reloads their departments.
-        createChkListProductGroup("-1");
+        createChkListProductGroup(ddListShop.SelectedValue);
     }
 
     protected void chkListCategory_SelectedIndexChanged(object sender, EventArgs e)
@@ -824,8 +823,8 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         sql += "\r\n JOIN productdept AS pd ON(p.ProductDeptID=pd.ProductDeptID)";
         sql += "\r\n WHERE 1=1";
         sql += "\r\n AND ot.Deleted = 0";
-        // Only transactions with a receipt and status 2 are counted in this half. The comment half
-        // below does not apply these two filters.
+        // Only transactions with a receipt and status 2 are counted, in this half and the comment
+        // half below.
         sql += "\r\n AND ot.ReceiptID > 0";
         sql += "\r\n AND ot.TransactionStatusID = 2";
 
@@ -855,9 +854,8 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         }
 
         sql += "\r\n GROUP BY pd.ProductGroupID,pd.ProductDeptID,pd.ProductDeptName,ot.SaleDate";
-        // UNION drops rows that are identical across both halves. Two identical totals for the
-        // same department and day would count once.
-        sql += "\r\n UNION";
+        // UNION ALL keeps rows that are identical across both halves, so both count.
+        sql += "\r\n UNION ALL";
         // A comment quantity of 0 is counted as 1, e.g. amounts 0, 2 and 3 give 6.
         sql += "\r\n SELECT pd.ProductGroupID,pd.ProductDeptID,pd.ProductDeptName,ot.SaleDate,ot.ShopID,SUM(CASE WHEN ocd.Amount=0 THEN 1 ELSE ocd.Amount END) AS Amount,SUM(odd.SalePrice) AS TotalPrice,(SUM(odd.TotalRetailPrice-odd.SalePrice)) AS DiscountPrice,SUM(odd.TotalRetailPrice) AS NetPrice";
         sql += "\r\n FROM ordertransaction AS ot";
@@ -867,6 +865,8 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         sql += "\r\n JOIN productdept AS pd ON(p.ProductDeptID=pd.ProductDeptID)";
         sql += "\r\n WHERE 1=1";
         sql += "\r\n AND ot.Deleted = 0";
+        sql += "\r\n AND ot.ReceiptID > 0";
+        sql += "\r\n AND ot.TransactionStatusID = 2";
 
         if (startDate != "")
             sql += "\r\n AND ot.SaleDate >= '" + startDate + "'";
