@@ -129,6 +129,16 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
                         radioYear.Checked               = true;
                         ddListYear.SelectedValue        = Session["year"].ToString();
                     }
+                    else if (Session["periodType"].ToString() == "period")
+                    {
+                        radioPeriod.Checked             = true;
+                        ddListDay.SelectedValue         = Session["day"].ToString();
+                        ddListMonth.SelectedValue       = Session["month"].ToString();
+                        ddListYear.SelectedValue        = Session["year"].ToString();
+                        ddListDayTo.SelectedValue       = Session["dayTo"].ToString();
+                        ddListMonthTo.SelectedValue     = Session["monthTo"].ToString();
+                        ddListYearTo.SelectedValue      = Session["yearTo"].ToString();
+                    }
 
                     // An empty stored list would split into one empty entry, so this guard skips
                     // restoring any selection.
@@ -311,7 +321,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
 
         for (int i = 0; i < item2.Count; i++)
         {
-            ddListYearTo.Items.Add(item[i]);
+            ddListYearTo.Items.Add(item2[i]);
         }
 
         ddListYear.SelectedValue = DateTime.Now.Year.ToString();

@@ -127,4 +127,23 @@ public class PageTests
         Assert.StartsWith("<h3>", browser.Html);
         Assert.Contains("<td>28/12/" + year + "</td><td align='right'>21.00</td>", browser.Html);
     }
+
+    [Fact]
+    public void PageTwoRebuildsTheSameReport()
+    {
+        // Food's 27 December lines (2 of ข้าว, 25 of Noodle) make two pages; page 2 starts on the 21st line.
+        Browser browser = Report("-1", "radioMonth", false, ("ddListMonth", 12), ("ddListYear", year));
+        Assert.Contains("newSaleReportBuDept.aspx?page=2", browser.Html);
+        browser.Get("newSaleReportBuDept.aspx?page=2");
+        Assert.StartsWith("รายงานการขายตามกลุ่มสินค้า ทุกร้านค้า : 1 ธันวาคม " + (year + 543) + " - 31 ธันวาคม " + (year + 543)
+                          + " วันที่ขาย จำนวน ราคารวม ส่วนลด ราคาสุทธิ Food Noodle 19/12/" + year, browser.Report().Trim());
+        Assert.Contains("รวมทั้งหมด 50.00 2,660.00 40.00 2,700.00", browser.Report());
+
+        // 1 December to 31 January adds Noodle's January line at the end of page 2.
+        browser = Report("-1", "radioPeriod", false, ("ddListDay", 1), ("ddListMonth", 12), ("ddListYear", year),
+                                                                       ("ddListDayTo", 31), ("ddListMonthTo", 1), ("ddListYearTo", year + 1));
+        browser.Get("newSaleReportBuDept.aspx?page=2");
+        Assert.Contains("Food Noodle 19/12/" + year, browser.Report());
+        Assert.Contains("25/12/" + year + " 1.00 10.00 0.00 10.00 05/01/" + (year + 1) + " 23.00 2,300.00 0.00 2,300.00", browser.Report());
+    }
 }
