@@ -59,10 +59,11 @@ class Browser
         }
         foreach (Match select in Regex.Matches(Html, "<select name=\"([^\"]+)\".*?</select>", RegexOptions.Singleline))
         {
-            string[] values = Options(select.Groups[1].Value);
-            Match selected = Regex.Match(select.Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
-            if (values.Length > 0)
-                form[select.Groups[1].Value] = selected.Success ? selected.Groups[1].Value : values[0];
+            Match option = Regex.Match(select.Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+            if (!option.Success)
+                option = Regex.Match(select.Value, "<option value=\"([^\"]*)\"");
+            if (option.Success)
+                form[select.Groups[1].Value] = option.Groups[1].Value;
         }
         return form;
     }
