@@ -145,7 +145,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
                     if (Session["productGroupID"].ToString() != "")
                     {
                         // A first entry of "-1" selects every item instead of matching values.
-                        if (groupId[0].ToString() == "-1")
+                        if (groupId[0] == "-1")
                         {
                             for (int i = 0; i < chkListGroup.Items.Count; i++)
                             {
@@ -170,7 +170,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
 
                     if (Session["productDeptID"].ToString() != "")
                     {
-                        if (deptId[0].ToString() == "-1")
+                        if (deptId[0] == "-1")
                         {
                             for (int i = 0; i < chkListCategory.Items.Count; i++)
                             {
@@ -457,7 +457,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         // therefore an integer or -1.
         if (!int.TryParse(shopId, out shopNumber))
             shopId = "-1";
-        Session["shopID"] = shopId.ToString();
+        Session["shopID"] = shopId;
 
         if (radioMonth.Checked)
         {
@@ -517,12 +517,12 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
             endYear = ddListYearTo.SelectedValue;
 
             Session["periodType"] = "period";
-            Session["day"] = ddListDay.SelectedValue.ToString();
-            Session["month"] = ddListMonth.SelectedValue.ToString();
-            Session["year"] = ddListYear.SelectedValue.ToString();
-            Session["dayTo"] = ddListDayTo.SelectedValue.ToString();
-            Session["monthTo"] = ddListMonthTo.SelectedValue.ToString();
-            Session["yearTo"] = ddListYearTo.SelectedValue.ToString();
+            Session["day"] = ddListDay.SelectedValue;
+            Session["month"] = ddListMonth.SelectedValue;
+            Session["year"] = ddListYear.SelectedValue;
+            Session["dayTo"] = ddListDayTo.SelectedValue;
+            Session["monthTo"] = ddListMonthTo.SelectedValue;
+            Session["yearTo"] = ddListYearTo.SelectedValue;
 
             // The start and end are taken as chosen. An end before the start is not checked here.
             startDate = string.Format("{0:0000}", Convert.ToInt32(startYear)) + "-" +
@@ -551,7 +551,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
             }
         }
 
-        Session["productGroupID"] = groupId.ToString();
+        Session["productGroupID"] = groupId;
 
         x = 0;
         for (int i = 0; i < chkListCategory.Items.Count; i++)
@@ -565,7 +565,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
             }
         }
 
-        Session["productDeptID"] = deptId.ToString();
+        Session["productDeptID"] = deptId;
 
         DataTable dtProductLevel = new DataTable();
         DataTable dtProductGroup = new DataTable();
