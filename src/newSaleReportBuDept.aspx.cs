@@ -205,12 +205,6 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
                 else
                     eT = Request[postEventSourceID];
 
-                string eV = "";
-                if (string.IsNullOrEmpty(Request[postEventArgumentID]))
-                    eV = string.Empty;
-                else
-                    eV = Request[postEventArgumentID];
-
                 if (eT == "ListAllProductDept")
                 {
                     // ListAllGroup is always set by createChkListProductGroup, even to "", so this
@@ -572,8 +566,6 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         DataTable dtProductDept  = new DataTable();
         DataTable items          = new DataTable();
 
-        DataTable dt             = new DataTable();
-
         string shopName          = "";
 
         // A specific shop is looked up for its name. The lookup expects at least one row back.
@@ -728,9 +720,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
     protected void createSaleReportByGroupTable(bool isExport, DataTable rsGroup, DataTable rsDept, DataTable rs, int lang, int page, string paramStart, string paramEnd, string shopName, bool isNewTB)
     {
 
-        string html = "";
-
-        html = generate.createNewSaleReportByGroupTable(isExport, rsGroup, rsDept, rs, lang, page, paramStart, paramEnd, shopName, isNewTB);
+        string html = generate.createNewSaleReportByGroupTable(isExport, rsGroup, rsDept, rs, lang, page, paramStart, paramEnd, shopName, isNewTB);
 
         // The export link is shown only when the generator returned some HTML.
         if (html != "")
@@ -755,13 +745,11 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
     protected DataTable getProductLevelData(string shopId)
     {
         string sql          = "SELECT * FROM productlevel WHERE deleted=0";
-        DataTable dt        = new DataTable();
 
         if (shopId != "-1")
             sql += "\r\n AND ProductLevelID IN(" + shopId + ")";
 
-        dt = db.List(sql, conn);
-        return dt;
+        return db.List(sql, conn);
     }
 
     /// <summary>
@@ -770,25 +758,21 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
     protected DataTable getProductGroupData(string groupId)
     {
         string sql          = "SELECT * FROM productgroup WHERE deleted=0";
-        DataTable dt        = new DataTable();
 
         if (groupId != "-1")
             sql += "\r\n AND ProductGroupID IN(" + groupId + ")";
 
-        dt = db.List(sql, conn);
-        return dt;
+        return db.List(sql, conn);
     }
 
     protected DataTable getProductDeptData(string deptId)
     {
         string sql          = "SELECT * FROM productdept WHERE deleted = 0";
-        DataTable dt        = new DataTable();
 
         if (deptId != "-1")
             sql += "\r\n AND ProductDeptID IN(" + deptId + ")";
 
-        dt = db.List(sql, conn);
-        return dt;
+        return db.List(sql, conn);
     }
 
     /// <summary>
@@ -797,14 +781,11 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
     protected DataTable getProductDeptDataFromGroup(string groupId)
     {
         string sql = "SELECT * FROM productdept WHERE deleted = 0";
-        DataTable dt = new DataTable();
 
         if (groupId != "")
             sql += "\r\n AND ProductGroupID IN(" + groupId + ")";
         
-        dt = db.List(sql, conn);
-
-        return dt;
+        return db.List(sql, conn);
     }
 
     /// <summary>
@@ -817,8 +798,6 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         string sql          = "";
         string whereDept    = "";
         int ii              = 0;
-
-        DataTable dt        = new DataTable();
 
         sql = "SELECT * FROM";
         sql += "\r\n (";
@@ -908,9 +887,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         sql += "\r\n ) AS temp";
         sql += "\r\n ORDER BY temp.ProductDeptName ASC,temp.SaleDate ASC";
 
-        dt = db.List(sql, conn);
-        
-        return dt;
+        return db.List(sql, conn);
     }
 
     /// <summary>
@@ -923,8 +900,6 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         string sql              = "";
         string whereDept        = "";
         int ii                  = 0;
-
-        DataTable dt            = new DataTable();
 
         sql = "SELECT s.ProductGroupCode,s.ProductDeptCode,s.ProductDeptName,s.SaleDate,s.ShopID,";
         sql += "\r\n pp.ProductPrice,";
@@ -961,8 +936,6 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
         sql += "\r\n GROUP BY s.ProductGroupCode,s.ProductDeptCode,s.ProductDeptName,s.SaleDate";
         sql += "\r\n ORDER BY s.ProductDeptName ASC,s.SaleDate ASC";
 
-        dt = db.List(sql, conn);
-        
-        return dt;
+        return db.List(sql, conn);
     }
 }
