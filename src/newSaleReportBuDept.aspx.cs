@@ -197,7 +197,7 @@ public partial class Reports_newSaleReportBuDept : System.Web.UI.Page
             else
             {
                 string eT = "";
-                // __EVENTTARGET and __EVENTARGUMENT are read by hand. This lets client script
+                // __EVENTTARGET is read by hand. This lets client script
                 // raise the custom targets "ListAllProductDept" and "ClearAllProductDept", which
                 // have no server control behind them.
                 if (string.IsNullOrEmpty(Request[postEventSourceID]))

@@ -2,7 +2,7 @@ using System;
 using Xunit;
 
 /// <summary>
-/// The page's jobs, run against the started page with data.sql loaded.
+/// What a user does on the page, run against the started page with data.sql loaded.
 /// </summary>
 public class PageTests
 {
